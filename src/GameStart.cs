@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class GameStart : MonoBehaviour
+
+{
+    public void Start()
+    {
+        GuiManager.I.FadeInAShitTone(GuiALRORIO<P_MainMenu>.PT);
+        GameManager.I.DisablePlayer();
+        Camera.main.GetComponent<CamSmoothFollow>().enabled = false;
+        P_HUD.I.steeringWheel.enabled = false;
+    }
+}
