@@ -212,10 +212,9 @@ public class Idnet : MonoBehaviour
         try
         {
             RequireUserLoggedIn( false );
-            // Interactable is turned off before the AppId check, so a missing AppId throws with
-            // the GUI still disabled.
-            Gui.Interactable = false;
             RequireAppId();
+
+            Gui.Interactable = false;
 
             var requestData = new Dictionary<string, object> 
             { 

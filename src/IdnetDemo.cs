@@ -1,5 +1,5 @@
 using System;
-using Idnet;
+using static Idnet;
 using JetBrains.Annotations;
 using UnityEngine;
 

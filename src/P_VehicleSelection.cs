@@ -88,9 +88,8 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     public void PlaceVehicleAtStartingPosition() {
         //Places the vehicle at the correct position bfore loading levele
         ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.transform.position = ALRORIOSingleton<P_Levels>.I.startingPosition.position;
-        // Uses the start marker's local rotation; this matches its world rotation only when the
-        // marker has no rotated parent.
-        ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.transform.rotation = ALRORIOSingleton<P_Levels>.I.startingPosition.localRotation;
+        // Uses the start marker's world rotation, so a rotated parent is taken into account.
+        ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.transform.rotation = ALRORIOSingleton<P_Levels>.I.startingPosition.rotation;
     }
     /// <summary>
     /// Enables the selected vehicle.

@@ -1,0 +1,10 @@
+public interface ISerializer<T>
+{
+    string Ext { get; }
+
+    string SerializeToString(T objectToSerialize);
+
+    T DeserializeFromString(string objectData);
+
+    T DeepCopy(T objectToCopy);
+}

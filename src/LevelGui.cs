@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelGui : MonoBehaviour
+{
+    public float Star2Time;
+    public float Star3Time;
+}

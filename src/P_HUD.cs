@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class P_HUD : GuiALRORIO<P_HUD>
+{
+    public UISprite steeringWheel;
+}

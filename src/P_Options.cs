@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class P_Options : GuiALRORIO<P_Options>
+{
+}
