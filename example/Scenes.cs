@@ -149,6 +149,7 @@ public static class Scenes
         track.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         var start = Make("StartingPosition", track.transform);
         start.transform.localPosition = new Vector3(0f, 0f, 10f);
+        start.transform.localRotation = Quaternion.identity;
         levels.startingPosition = start.transform;
 
         var webCheck = Add<WebCheckGameObject>("WebCheck");

@@ -121,7 +121,11 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (var c in Components.OfType<MonoBehaviour>().ToArray())
-                received |= Engine.Send(c, methodName, value, out _);
+            {
+                if (!Engine.Send(c, methodName, value, out object result)) continue;
+                received = true;
+                if (result is IEnumerator routine) c.StartCoroutine(routine);
+            }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
 
