@@ -35,10 +35,16 @@ public class GameTests : GameTest
 
         // Nothing left to go back to: Back changes nothing.
         Assert.Equal("P_MainMenu", Panels(Do("click P_MainMenu Back", "wait 0.5", "show")));
-        Assert.Equal("P_Tutorial", Panels(Do("click P_MainMenu Tutorial", "wait 0.5", "show")));
-        Assert.Equal("P_MainMenu", Panels(Do("click P_Tutorial Continue", "wait 0.5", "show")));
         Assert.Equal("P_Login", Panels(Do("click P_MainMenu StartGame", "wait 0.5", "show")));
         Assert.Empty(GuiManager.I.LastWindows);
+    }
+
+    [Fact]
+    public void TutorialContinueReturnsToTheMainMenu()
+    {
+        Start();
+        Assert.Equal("P_Tutorial", Panels(Do("click P_MainMenu Tutorial", "wait 0.5", "show")));
+        Assert.Equal("P_MainMenu", Panels(Do("click P_Tutorial Continue", "wait 0.5", "show")));
     }
 
     [Fact]

@@ -147,7 +147,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (near >= 0 && near <= far && near < hitInfo.distance)
-                    hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+                    hitInfo = new RaycastHit { collider = c, distance = near };
             }
             return hitInfo.collider != null;
         }

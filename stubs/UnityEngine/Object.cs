@@ -78,8 +78,6 @@ namespace UnityEngine
             get { return _active && !Destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -191,7 +189,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> Children = new List<Transform>();
         private Transform _parent;
@@ -215,9 +213,7 @@ namespace UnityEngine
         }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return Children.Count; } }
         public Transform GetChild(int index) { return Children[index]; }
-        public IEnumerator GetEnumerator() { return Children.ToList().GetEnumerator(); }
 
         public Vector3 position
         {
@@ -230,8 +226,6 @@ namespace UnityEngine
             get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
             set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
-
-        public void SetParent(Transform newParent) { parent = newParent; }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
