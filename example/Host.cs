@@ -23,8 +23,8 @@ public class Host
 
     public void Frame()
     {
-        if (Application.GetStreamProgressForLevel("Level1") < 1f)
-            Application.SetStreamProgressForLevel("Level1", Math.Min(1f, Application.GetStreamProgressForLevel("Level1") + FrameTime / 3f));
+        float streamed = Application.GetStreamProgressForLevel("Level1");
+        if (streamed < 1f) Application.SetStreamProgressForLevel("Level1", Math.Min(1f, streamed + FrameTime / 3f));
         Engine.Frame(FrameTime);
         if (RealTime) Thread.Sleep((int)(FrameTime * 1000));
     }
@@ -40,7 +40,8 @@ public class Host
             case "click":
                 var target = Engine.AllObjects.Where(g => g.name == words[1]).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
                 if (target == null) return "no object " + words[1];
-                target.SendMessage(words[2].Split(' ')[0], words[2].Contains(' ') ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
+                string[] message = words[2].Split(' ', 2);
+                target.SendMessage(message[0], message.Length > 1 ? message[1] : null);
                 break;
             case "gui":
                 GUI.Click(rest);
