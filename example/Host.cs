@@ -13,8 +13,9 @@ public class Host
     /// <summary>When true, waiting takes real time, as a player sees it.</summary>
     public bool RealTime;
 
-    public Host(string scene, string pageAddress)
+    public Host(string scene, string pageAddress, bool mobile = false)
     {
+        Scenes.Mobile = mobile;
         Scenes.Register();
         Application.absoluteURL = pageAddress;
         Application.LoadLevel(scene);
@@ -67,13 +68,13 @@ public class Host
         return string.Empty;
     }
 
-    /// <summary>What the screen shows: visible panels with their labels and active buttons, the IMGUI texts, the world.</summary>
+    /// <summary>What the screen shows: visible panels with their labels and active buttons (with their label's text where it differs from the name), the IMGUI texts, the world.</summary>
     public static string Show()
     {
         var text = new StringBuilder();
         foreach (var panel in Engine.AllObjects.Select(g => g.GetComponent<UIPanel>()).Where(p => p != null && p.alpha > 0f && p.gameObject.activeInHierarchy))
         {
-            var buttons = panel.GetComponentsInChildren<UIButtonScale>().Select(b => b.name);
+            var buttons = panel.GetComponentsInChildren<UIButtonScale>().Select(b => b.GetComponent<UILabel>() is UILabel l && l.text != b.name ? b.name + " (" + l.text + ")" : b.name);
             var labels = panel.GetComponentsInChildren<UILabel>().Where(l => l.GetComponent<UIButtonScale>() == null).Select(l => l.text);
             text.AppendLine("[" + panel.name + "] labels: " + string.Join(" | ", labels) + "; buttons: " + string.Join(" ", buttons));
         }

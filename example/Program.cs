@@ -8,12 +8,14 @@ public static class Program
     public static void Main(string[] args)
     {
         string scene = "PreLoader", page = "http://localhost/stuntcars/";
+        bool mobile = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--url" && i + 1 < args.Length) page = args[++i];
+            else if (args[i] == "--mobile") mobile = true;
             else scene = args[i];
         }
-        var host = new Host(scene, page) { RealTime = true };
+        var host = new Host(scene, page, mobile) { RealTime = true };
         var lines = new BlockingCollection<string>();
         new Thread(() =>
         {

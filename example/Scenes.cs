@@ -5,6 +5,9 @@ using UnityEngine;
 
 public static class Scenes
 {
+    /// <summary>Builds the scenes as the mobile build holds them, not the web build.</summary>
+    public static bool Mobile;
+
     public static void Register()
     {
         Engine.RegisterScene("PreLoader", PreLoaderScene);
@@ -59,7 +62,7 @@ public static class Scenes
         preLoader.mobileGameLogo.SetActive(false);
         preLoader.ballerScreen = Make("BallerScreen", t);
         preLoader.ballerScreen.SetActive(false);
-        preLoader.CurrentBuildDevice = PreLoader.DeviceType.Web;
+        preLoader.CurrentBuildDevice = Mobile ? PreLoader.DeviceType.Mobile : PreLoader.DeviceType.Web;
         Application.SetStreamProgressForLevel("Level1", 0f);
     }
 
@@ -146,11 +149,18 @@ public static class Scenes
         vehicleSelection.PlayableVehicles = cars.ToArray();
 
         var track = Make("Track");
-        track.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        track.transform.position = new Vector3(110f, 0f, 0f);
+        track.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
         var start = Make("StartingPosition", track.transform);
         start.transform.localPosition = new Vector3(0f, 0f, 10f);
         start.transform.localRotation = Quaternion.identity;
         levels.startingPosition = start.transform;
+        // The first car stands on the start line; the explosion waits on the track ahead of it.
+        cars[0].transform.position = start.transform.position;
+        cars[0].transform.rotation = start.transform.rotation;
+        var explosion = Make("Explosion", track.transform, "Explosion");
+        explosion.transform.localPosition = new Vector3(0f, 0f, 40f);
+        explosion.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
 
         var webCheck = Add<WebCheckGameObject>("WebCheck");
         webCheck.CheckSiteURL = true;

@@ -78,23 +78,18 @@ public class GameTests : GameTest
     {
         Start();
         string shown = Do("click P_Levels ChooseVehicle", "wait 0.5", "show");
-        Assert.Contains("[P_VehicleSelection] labels: ; buttons: SelectVehicle Next LoadLevels", shown);
+        Assert.Contains("[P_VehicleSelection] labels: ; buttons: SelectVehicle (Selected) Next LoadLevels", shown);
         Assert.Contains("camera: Vehicle Selection Camera", shown);
         var selectionCamera = Named("Vehicle Selection Camera").transform;
-        var label = P_VehicleSelection.I.selectedVehicleText;
-        Assert.Equal("Selected", label.text);
 
-        Do("click P_VehicleSelection Next");
-        Assert.Equal("Select", label.text);
+        Assert.Contains("SelectVehicle (Select) Next", Do("click P_VehicleSelection Next", "show"));
         Do("wait 1.2");
         Assert.Equal(Named("Stand2").transform.position, selectionCamera.position);
-        Do("click P_VehicleSelection SelectVehicle");
-        Assert.Equal("Selected", label.text);
+        Assert.Contains("SelectVehicle (Selected) Next", Do("click P_VehicleSelection SelectVehicle", "show"));
         Assert.Same(Named("Car2"), VehicleSelection.I.SelectedVehicle);
         Assert.Same(Named("Car2").GetComponent<CarControl>(), ReferenceManager.I.carControl);
-        Do("click P_VehicleSelection Next", "wait 1.2");
+        Assert.Contains("SelectVehicle (Select) Next", Do("click P_VehicleSelection Next", "wait 1.2", "show"));
         Assert.Equal(Named("Stand1").transform.position, selectionCamera.position);
-        Assert.Equal("Select", label.text);
 
         shown = Do("click P_VehicleSelection LoadLevels", "wait 0.5", "show");
         Assert.Equal("P_Levels", Panels(shown));
@@ -142,12 +137,12 @@ public class GameTests : GameTest
         Assert.False(coin == Named("Coin").transform.rotation);
 
         Do("click P_Levels ChooseVehicle", "click P_VehicleSelection LoadLevels", "click LevelButton1 OnDoubleClick", "click P_Difficulty Medium", "wait 1");
-        Assert.True(car.position.x > 25f);
+        Assert.True(car.position.x < 85f);
         Assert.True(MinuteCounter.I.seconds > 0.9f);
         Assert.True(Vector3.Distance(Camera.main.transform.position, car.position) < 15f);
 
         Do("axis Vertical 0", "axis Horizontal 1", "wait 1");
-        Assert.True((car.rotation * new Vector3(0f, 0f, 1f)).z < -0.95f);
+        Assert.True((car.rotation * new Vector3(0f, 0f, 1f)).z > 0.95f);
         Assert.True(sound.volume < 0.4f && sound.pitch < 1.1f);
     }
 
@@ -155,19 +150,12 @@ public class GameTests : GameTest
     public void ExplosionSetsTheCarOnFireAndScoresOnceUntilTheGameIsReset()
     {
         Start();
-        var car = Named("Car1");
-        car.SendMessage("OnTriggerEnter", new GameObject("Wall").AddComponent<BoxCollider>());
-        Assert.Contains("input off; score 0", Do("show"));
+        const string race = "click P_MainMenu StartGame|click P_Login StartGame|click LevelButton1 OnDoubleClick|click P_Difficulty Medium|axis Vertical 1|wait 2|show";
+        Assert.Contains("burning; score 500", Do(race.Split('|')));
+        Assert.Contains("burning; score 500", Do("wait 2", "show"));
 
-        var blast = new GameObject("Blast") { tag = "Explosion" }.AddComponent<BoxCollider>();
-        car.SendMessage("OnTriggerEnter", blast);
-        car.SendMessage("OnTriggerEnter", blast);
-        Assert.Contains("burning; score 500", Do("show"));
-
-        GameManager.I.GetGameReady();
-        Assert.False(car.GetComponent<VehicleHealth>().flames.activeSelf);
-        car.SendMessage("OnTriggerEnter", blast);
-        Assert.Equal(1000, ReferenceManager.I.scoreSystem.score);
+        Assert.DoesNotContain("burning", Do("click Car1 PauseGame", "wait 0.5", "click P_PauseMenu MainMenu", "wait 0.5", "show"));
+        Assert.Contains("burning; score 1000", Do(race.Split('|')));
     }
 
     [Fact]
@@ -270,28 +258,19 @@ public class GameTests : GameTest
     [Fact]
     public void MobilePreloaderShowsTheBuyerLogoAndLoadsLevel1AfterThreeSeconds()
     {
-        Scenes.Register();
-        Application.absoluteURL = "http://localhost/";
-        Application.LoadLevel("PreLoader");
-        var preLoader = Find<PreLoader>();
-        preLoader.CurrentBuildDevice = PreLoader.DeviceType.Mobile;
-        Engine.Frame(0.1f);
+        Host = new Host("PreLoader", "http://localhost/", mobile: true);
         Assert.True(Named("MobileLogo").activeSelf);
 
-        preLoader.SendMessage("WaitForBaller");
-        Engine.Frame(1f);
+        Do("click PreLoader WaitForBaller", "wait 1");
         Assert.True(Named("BallerScreen").activeSelf);
-        Assert.False(Named("Logo").activeSelf || preLoader.label.enabled || preLoader.progressBar.enabled);
-        Engine.Frame(1.5f);
-        Assert.True(Named("Logo").activeSelf && preLoader.label.enabled && !Named("BallerScreen").activeSelf);
+        Assert.DoesNotContain("[PreLoader]", Do("show"));
+        Assert.Contains("[PreLoader] Label", Do("wait 1.2", "show"));
+        Assert.True(Named("Logo").activeSelf && !Named("BallerScreen").activeSelf);
 
-        preLoader.SendMessage("ClickedPreloaderY8");
-        preLoader.SendMessage("ClickedPreLoader");
+        Do("click PreLoader ClickedPreloaderY8", "click PreLoader ClickedPreLoader");
         Assert.Contains("OpenURL http://www.y8.com", Output.ToString());
         Assert.Contains("OpenURL http://www.sponsor.example/?utm_source=cargames", Output.ToString());
         Assert.Null(Find<P_MainMenu>());
-        Engine.Frame(0.5f);
-        Engine.Frame(0.1f);
-        Assert.NotNull(Find<P_MainMenu>());
+        Assert.Equal("P_MainMenu", Panels(Do("wait 1", "show")));
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): application, time, input, screen, log, saved prefs,
-// physics queries, cameras, audio values and the inspector attributes.
+// physics queries and triggers, cameras, audio values and the inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,9 +110,28 @@ namespace UnityEngine
 
     public static class Physics
     {
+        private static readonly HashSet<(Collider, Collider)> Touching = new HashSet<(Collider, Collider)>();
+
         private static IEnumerable<Collider> Colliders()
         {
             return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<Collider>()).Where(c => c.enabled);
+        }
+
+        /// <summary>Sends OnTriggerEnter(other) to the scripts of both objects once two box colliders start to overlap.</summary>
+        internal static void SendTriggers()
+        {
+            var boxes = Colliders().OfType<BoxCollider>().ToArray();
+            var touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < boxes.Length; i++)
+                for (int j = i + 1; j < boxes.Length; j++)
+                    if (boxes[i].gameObject != boxes[j].gameObject && boxes[i].bounds.Intersects(boxes[j].bounds)) touching.Add((boxes[i], boxes[j]));
+            foreach (var (a, b) in touching.Where(pair => !Touching.Contains(pair)))
+            {
+                foreach (var script in a.gameObject.Components.OfType<MonoBehaviour>().ToArray()) Engine.Send(script, "OnTriggerEnter", b, out _);
+                foreach (var script in b.gameObject.Components.OfType<MonoBehaviour>().ToArray()) Engine.Send(script, "OnTriggerEnter", a, out _);
+            }
+            Touching.Clear();
+            Touching.UnionWith(touching);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)

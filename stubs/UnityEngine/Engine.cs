@@ -59,7 +59,7 @@ namespace UnityEngine
             Send(mb, "Awake", null, out _);
         }
 
-        /// <summary>Runs one frame of the given real length: Starts, Updates, coroutines, LateUpdates, OnGUI.</summary>
+        /// <summary>Runs one frame of the given real length: Starts, triggers, Updates, coroutines, LateUpdates, OnGUI.</summary>
         public static void Frame(float deltaTime)
         {
             Time.unscaledDeltaTime = deltaTime;
@@ -71,6 +71,7 @@ namespace UnityEngine
                 mb.Started = true;
                 if (Send(mb, "Start", null, out object result) && result is IEnumerator routine) StartCoroutine(mb, routine);
             }
+            Physics.SendTriggers();
             Broadcast("Update");
             StepRoutines(false);
             Broadcast("LateUpdate");

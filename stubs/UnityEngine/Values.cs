@@ -99,6 +99,11 @@ namespace UnityEngine
 
         public Vector3 min { get { return center - size * 0.5f; } }
         public Vector3 max { get { return center + size * 0.5f; } }
+
+        public bool Intersects(Bounds other)
+        {
+            return min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y && min.z <= other.max.z && max.z >= other.min.z;
+        }
     }
 
     public struct Ray
