@@ -127,8 +127,8 @@ namespace UnityEngine
                     if (boxes[i].gameObject != boxes[j].gameObject && boxes[i].bounds.Intersects(boxes[j].bounds)) touching.Add((boxes[i], boxes[j]));
             foreach (var (a, b) in touching.Where(pair => !Touching.Contains(pair)))
             {
-                foreach (var script in a.gameObject.Components.OfType<MonoBehaviour>().ToArray()) Engine.Send(script, "OnTriggerEnter", b, out _);
-                foreach (var script in b.gameObject.Components.OfType<MonoBehaviour>().ToArray()) Engine.Send(script, "OnTriggerEnter", a, out _);
+                a.gameObject.Deliver("OnTriggerEnter", b);
+                b.gameObject.Deliver("OnTriggerEnter", a);
             }
             Touching.Clear();
             Touching.UnionWith(touching);

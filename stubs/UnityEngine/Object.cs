@@ -117,6 +117,12 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null)
         {
+            if (!Deliver(methodName, value)) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
+        }
+
+        /// <summary>Calls the method on each script of this object that has it, starting a returned routine; false when none has it.</summary>
+        internal bool Deliver(string methodName, object value)
+        {
             bool received = false;
             foreach (var c in Components.OfType<MonoBehaviour>().ToArray())
             {
@@ -124,7 +130,7 @@ namespace UnityEngine
                 received = true;
                 if (result is IEnumerator routine) c.StartCoroutine(routine);
             }
-            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
+            return received;
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
