@@ -20,6 +20,7 @@ public class GuiALRORIO<T> : ALRORIOSingleton<T> where T : GuiALRORIO<T>
             if (p == null)
             {
                 Debug.LogError(name + " does not have a UIPanel!");
+                return;
             }
 
             PT = p.gameObject.AddComponent<PanelTween>();

@@ -66,16 +66,16 @@ public class Idnet : MonoBehaviour
                 dataResult =>
                 {
                     // The stored value comes back as JSON text, so a string value arrives wrapped
-                    // in quotes and is unwrapped before it is used.
+                    // in quotes and is unwrapped before any other type is parsed.
                     var res = dataResult[ "jsondata" ].ToString();
                     res = RemoveQuotes( res );
                     T parsedValue;
 
-                    // Strings skip the JSON parse because the quotes have already been removed;
-                    // every other type is deserialized from the unwrapped text.
+                    // Strings are parsed from the quoted JSON text, so escaped characters come
+                    // back as posted; every other type is deserialized from the unwrapped text.
                     if ( typeof( T ) == typeof( string ) )
                     {
-                        parsedValue = (T) (object) res;
+                        parsedValue = (T) (object) JsonConvert.DeserializeObject<string>( dataResult[ "jsondata" ].ToString() );
                     }
                     else
                     {
@@ -197,7 +197,7 @@ public class Idnet : MonoBehaviour
 
             StartCoroutine( CR_ProcessAsync( www, ( user, exception ) =>
             {
-                LoginAndRegisterGuiCallback( user, exception, callback );
+                LoginAndRegisterGuiCallback( user, exception, callback, password );
             }, SetUser ) );
         }
         catch ( Exception e )
@@ -227,7 +227,7 @@ public class Idnet : MonoBehaviour
 
             StartCoroutine( CR_ProcessAsync( www, ( user, exception ) =>
             {
-                LoginAndRegisterGuiCallback( user, exception, callback );
+                LoginAndRegisterGuiCallback( user, exception, callback, password );
             }, SetUser ) );   
         }
         catch ( Exception e )
@@ -252,6 +252,7 @@ public class Idnet : MonoBehaviour
 
             Gui.StatusTextColor = Color.grey;
             Gui.StatusText = "Logged out.";
+            if ( callback != null ) callback( null );
         }
         catch ( Exception e )
         {
@@ -267,11 +268,11 @@ public class Idnet : MonoBehaviour
             RequireAppId();
             var url = LEADERBOARD_GET_URL + AppId;
             // A plain GET with no body or headers, since the app id travels in the query string.
-            var www = new WWW( url, null );
+            var www = new WWW( url );
             Gui.Interactable = false;
-            // Replaces any pending leaderboard callback. A null callback also makes onComplete
-            // skip its GUI updates.
-            ClosedLeaderboard = callback;
+            // Replaces any pending leaderboard callback; it is null again only once the screen
+            // closes, which makes onComplete skip its GUI updates.
+            ClosedLeaderboard = callback ?? ( ( leaderboard, exception ) => { } );
 
             Action<Leaderboard, Exception> onComplete = ( leaderboard, exception ) =>
             {
@@ -500,10 +501,15 @@ public class Idnet : MonoBehaviour
         return user;
     }
 
-    private void LoginAndRegisterGuiCallback( User user, Exception exception, Action<User, Exception> callback )
+    private void LoginAndRegisterGuiCallback( User user, Exception exception, Action<User, Exception> callback, string password )
     {
-        // If the login screen has already closed, nothing is updated.
-        if ( ClosedLoginRegister == null ) return;
+        // While the login screen is open a failure stays on it for another try; otherwise the
+        // caller is told of it at once.
+        if ( exception != null && ClosedLoginRegister == null )
+        {
+            if ( callback != null ) callback( null, exception );
+            return;
+        }
         LoginRegisterException = exception;
 
         if ( exception != null )
@@ -518,10 +524,10 @@ public class Idnet : MonoBehaviour
             CurrentUser = user;
 
             // After a register reply that carries no session, this signs in again with the same
-            // email and the password still in the GUI field, and returns through this method.
+            // email and password, and returns through this method.
             if ( !User.LoggedIn() )
             {
-                Login( CurrentUser.Email, Gui.PasswordField, ( user1, exception1 ) => LoginAndRegisterGuiCallback( user1, exception1, callback ) );
+                Login( CurrentUser.Email, password, callback );
                 return;
             }
 
@@ -531,6 +537,7 @@ public class Idnet : MonoBehaviour
             Gui.Interactable = true;
             CloseLoginRegisterGui();
             Gui.Cfsm.SetState<IdnetGui.ClosingState>();
+            if ( callback != null ) callback( CurrentUser, null );
             return;
         }
     }

@@ -58,7 +58,7 @@ public class IdnetDemo : MonoBehaviour
                         }
                         else
                         {
-                            Debug.Log("Logged in / Registered: " + I.CurrentUser);
+                            Debug.Log("Logged in / Registered: " + I.CurrentUser.Nickname);
                         }
                     });
                 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class P_Difficulty : GuiALRORIO<P_Difficulty>
@@ -13,6 +14,22 @@ public class P_Difficulty : GuiALRORIO<P_Difficulty>
         Practise
     }
 
+    // Each level gui's own star times, kept the first time a difficulty is chosen for it.
+    private readonly Dictionary<LevelGui, Vector2> levelStarTimes = new Dictionary<LevelGui, Vector2>();
+
+    /// <summary>
+    /// Puts the current level's own star times back, so a difficulty scales them afresh each time.
+    /// </summary>
+    private void RestoreStarTimes()
+    {
+        LevelGui level = P_Levels.I.CurrentLevelGui;
+        Vector2 starTimes;
+        if (!levelStarTimes.TryGetValue(level, out starTimes))
+            levelStarTimes[level] = starTimes = new Vector2(level.Star2Time, level.Star3Time);
+        level.Star2Time = starTimes.x;
+        level.Star3Time = starTimes.y;
+    }
+
     private void Easy()
     {
         SelectedDifficulty = Difficulty.Easy;
@@ -20,7 +37,7 @@ public class P_Difficulty : GuiALRORIO<P_Difficulty>
         MinuteCounter.I.canCount = true;
 
         // Easy scales the star times by 0.8 and Hard by 1.1, so 60 s becomes 48 s or 66 s.
-        // Repeated choices compound on the same level gui.
+        RestoreStarTimes();
         P_Levels.I.CurrentLevelGui.Star2Time *= 0.8f;
 
         P_Levels.I.CurrentLevelGui.Star3Time *= 0.8f;
@@ -34,6 +51,7 @@ public class P_Difficulty : GuiALRORIO<P_Difficulty>
 
         MinuteCounter.I.canCount = true;
 
+        RestoreStarTimes();
         P_Levels.I.LoadSelectedLevel();
     }
     private void Hard()
@@ -42,6 +60,7 @@ public class P_Difficulty : GuiALRORIO<P_Difficulty>
 
         MinuteCounter.I.canCount = true;
 
+        RestoreStarTimes();
         P_Levels.I.CurrentLevelGui.Star2Time *= 1.1f;
 
         P_Levels.I.CurrentLevelGui.Star3Time *= 1.1f;

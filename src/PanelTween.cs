@@ -59,6 +59,7 @@ public class PanelTween : ALRORIO {
     }
 	public void FadePanelToAlpha(float targetAlpha, float time = TRANSITION_SPEED) {
 		StopIfRunning();
+		_panel.enabled = true;
 		// Each fade starts from the current alpha, so an interrupted fade continues smoothly; e.g.
 		// reversing at 0.4 fades 0.4 to 0 over the full 0.3 s.
 		_ta = UITweener.Begin<TweenAlpha>(gameObject, time);
@@ -68,6 +69,7 @@ public class PanelTween : ALRORIO {
 	}
     public void FadePanelIn(float time = TRANSITION_SPEED) {
         StopIfRunning();
+        _panel.enabled = true;
         _ta = UITweener.Begin<TweenAlpha>(gameObject, time);
         _ta.from = Alpha;
         _ta.to = 1f;

@@ -27,8 +27,8 @@ public static class Searcher {
             r.direction = objectsFound[i].bounds.center - explosionPoint;
             Debug.DrawRay(r.origin, r.direction, Color.red);
             RaycastHit hit;
-            // An object is kept only when the ray meets its own collider first.
-            if (!Physics.Raycast(r,out hit) || hit.collider != objectsFound[i])
+            // An object is kept only when the ray meets its own collider first, within maxDistance.
+            if (!Physics.Raycast(r,out hit, maxDistance) || hit.collider != objectsFound[i])
                 objectsFound.RemoveAt(i);
             else
                 i++;

@@ -33,6 +33,7 @@ public class VehicleSelection : ALRORIOSingleton<VehicleSelection>
 
     private IEnumerator MoveObject(Transform thisTransform, Vector3 startPos, Vector3 endPos, float time)
     {
+        moving = true;
         SwitchToNextVehicle();
         var i = 0.0f;
         var rate = 1.0f / time;
@@ -42,10 +43,12 @@ public class VehicleSelection : ALRORIOSingleton<VehicleSelection>
             thisTransform.position = Vector3.Lerp(startPos, endPos, i);
             yield return new WaitForEndOfFrame();
         }
+        moving = false;
     }
 
     public void SelectNextVehicle()
     {
+        if (moving) return;
         StartCoroutine(MoveObject(vehicleSelectionCam.transform, camPositions[currentVehicleIndex].position, camPositions[nextVehicleIndex].position, camMoveSpeed));
     }
 

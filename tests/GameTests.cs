@@ -121,6 +121,12 @@ public class GameTests : GameTest
         Assert.True(ReferenceManager.I.player.inGame);
         Assert.True(Camera.main.GetComponent<CamSmoothFollow>().enabled);
         Assert.True(P_HUD.I.steeringWheel.enabled);
+
+        // Replaying the level scales its own star times afresh; Medium puts them back.
+        Do("click Car1 PauseGame", "wait 0.5", "click P_PauseMenu MainMenu", "click P_Login StartGame", "click LevelButton1 OnDoubleClick", "click P_Difficulty " + difficulty);
+        Assert.Equal(star2, P_Levels.I.CurrentLevelGui.Star2Time, 3);
+        Do("click P_Difficulty Medium");
+        Assert.Equal(40f, P_Levels.I.CurrentLevelGui.Star3Time, 3);
     }
 
     [Fact]

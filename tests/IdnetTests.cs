@@ -119,6 +119,28 @@ public class IdnetTests : GameTest
     }
 
     [Fact]
+    public void LoginAndRegisterCalledDirectlyTellTheirCallbacks()
+    {
+        StartServices();
+        Start();
+        Idnet.User registered = null, loggedIn = null;
+        Exception refused = null;
+        Idnet.I.Register("a@b.cd", "secret1", "nick", (user, e) => registered = user);
+        Do("wait 0.2");
+        Assert.Equal("nick", registered.Nickname);
+        Assert.True(Idnet.User.LoggedIn());
+
+        Idnet.I.Logout();
+        Idnet.I.Login("a@b.cd", "wrong1", (user, e) => refused = e);
+        Do("wait 0.2");
+        Idnet.I.Login("a@b.cd", "secret1", (user, e) => loggedIn = user);
+        Do("wait 0.2");
+        Assert.IsType<ApiException>(refused);
+        Assert.Same(Idnet.I.CurrentUser, loggedIn);
+        Assert.True(Gui.Interactable);
+    }
+
+    [Fact]
     public void RegisterWithATakenEmailShowsRedText()
     {
         StartServices();
@@ -209,6 +231,9 @@ public class IdnetTests : GameTest
         Do("gui Close");
         Assert.Null(error);
         Assert.IsType<IdnetGui.ClosedState>(Gui.Cfsm.ActiveState);
+
+        Idnet.I.Leaderboard();
+        Assert.Contains("Button: Next | Label: 12 highscores loaded.", Do("wait 0.2", "show"));
     }
 
     [Fact]
@@ -222,7 +247,7 @@ public class IdnetTests : GameTest
         string motto = null;
 
         Idnet.I.Post("Level", 5, (v, e) => postError = e);
-        Idnet.I.Post("Motto", "Hello World!");
+        Idnet.I.Post("Motto", "Say \"héllo\"\\\n!");
         Do("wait 0.1");
         Idnet.I.Get<int>("Level", (kv, e) => level = kv.Value);
         Idnet.I.Get<string>("Motto", (kv, e) => motto = kv.Value);
@@ -234,7 +259,7 @@ public class IdnetTests : GameTest
 
         Assert.Null(postError);
         Assert.Equal(5, level);
-        Assert.Equal("Hello World!", motto);
+        Assert.Equal("Say \"héllo\"\\\n!", motto);
         Assert.Null(deleteError);
         Assert.Equal("Key not found: Level", Assert.IsType<ApiException>(getMissing).Message);
         Assert.Equal("Key not found: Level", Assert.IsType<ApiException>(deleteMissing).Message);

@@ -259,6 +259,7 @@ public class PartsTests : GameTest
         Assert.Equal(new[] { "Open", "Front" }, victims.Select(v => v.name));
         Assert.Same(open, victims[0]);
         Assert.Same(front, victims[1]);
+        Assert.Empty(Searcher.FindExplosionVictims<Health>(Vector3.zero, 6f, 2f));
     }
 
     [Fact]

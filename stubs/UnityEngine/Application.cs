@@ -144,10 +144,10 @@ namespace UnityEngine
             }).ToArray();
         }
 
-        /// <summary>The nearest collider whose bounds the ray enters; one the ray starts inside is not hit.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        /// <summary>The nearest collider whose bounds the ray enters within maxDistance; one the ray starts inside is not hit.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
         {
-            hitInfo = new RaycastHit { distance = float.PositiveInfinity };
+            hitInfo = new RaycastHit { distance = maxDistance };
             foreach (var c in Colliders())
             {
                 Bounds b = c.bounds;
