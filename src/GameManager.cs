@@ -17,7 +17,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
         player.transform.position = player.startingPos;
         player.transform.rotation = player.startingRot;
 
-        foreach (VehicleHealth vehicleHealth in ALRORIOList<VehicleHealth>.Instances)
+        foreach (VehicleHealth vehicleHealth in VehicleHealth.Instances)
         {
             // Destroyed vehicles stay in the list and compare equal to null.
             if (vehicleHealth != null)

@@ -5,7 +5,7 @@ public class GameStart : MonoBehaviour
 {
     public void Start()
     {
-        GuiManager.I.FadeInAShitTone(GuiALRORIO<P_MainMenu>.PT);
+        GuiManager.I.FadeInAShitTone(P_MainMenu.PT);
         GameManager.I.DisablePlayer();
         Camera.main.GetComponent<CamSmoothFollow>().enabled = false;
         P_HUD.I.steeringWheel.enabled = false;

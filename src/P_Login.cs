@@ -75,8 +75,8 @@ public class P_Login : GuiALRORIO<P_Login> {
     public void StartGame() {
         // Every panel is faded out before the target fades in, so only one screen is visible
         // afterwards.
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_Levels.PT);
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_Levels.PT);
     }
 
     public void IdnetLink() {

@@ -8,7 +8,7 @@ public class P_PauseMenu : GuiALRORIO<P_PauseMenu> {
     /// Continues the player.
     /// </summary>
     public void Continue() {
-        ALRORIOSingleton<ReferenceManager>.I.player.UnPauseGame();
+        ReferenceManager.I.player.UnPauseGame();
     }
 
     /// <summary>
@@ -16,13 +16,13 @@ public class P_PauseMenu : GuiALRORIO<P_PauseMenu> {
     /// </summary>
     public void MainMenu() {
         // Leaving mid-race disables the player and resets the game before showing the main menu.
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_MainMenu.PT);
-        ALRORIOSingleton<GameManager>.I.DisablePlayer();
-        ALRORIOSingleton<GameManager>.I.GetGameReady();
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_MainMenu.PT);
+        GameManager.I.DisablePlayer();
+        GameManager.I.GetGameReady();
 
         // The paused flag is cleared directly, so the next race does not start paused.
-        ALRORIOSingleton<ReferenceManager>.I.player.paused = false;
+        ReferenceManager.I.player.paused = false;
     }
 
     #endregion

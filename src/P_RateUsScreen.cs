@@ -32,17 +32,17 @@ public class P_RateUsScreen : GuiALRORIO<P_RateUsScreen> {
         // asked again.
         PlayerPrefs.SetInt("RatedBefore", hasBeenRated);
                 
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_HUD.PT);
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_HUD.PT);
 
         // Both answers return to the HUD and re-enable car input, which the prompt had suspended.
-        ALRORIOSingleton<ReferenceManager>.I.carControl.readUserInput = true;
+        ReferenceManager.I.carControl.readUserInput = true;
     }
 
     void NoToRateApp(){
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_HUD.PT);
-        ALRORIOSingleton<ReferenceManager>.I.carControl.readUserInput = true;
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_HUD.PT);
+        ReferenceManager.I.carControl.readUserInput = true;
     }
     #endregion
 }

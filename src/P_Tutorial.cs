@@ -9,8 +9,8 @@ public class P_Tutorial : GuiALRORIO<P_Tutorial> {
     /// </summary>
     void Continue() 
     {
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_MainMenu.PT);
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_MainMenu.PT);
     }
 
     #endregion

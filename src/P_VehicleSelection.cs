@@ -28,12 +28,12 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     {
         // Makes the vehicle at currentVehicleIndex the selected one; the index must be within
         // PlayableVehicles.
-        ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle = ALRORIOSingleton<VehicleSelection>.I.PlayableVehicles[ALRORIOSingleton<VehicleSelection>.I.currentVehicleIndex];
+        VehicleSelection.I.SelectedVehicle = VehicleSelection.I.PlayableVehicles[VehicleSelection.I.currentVehicleIndex];
         // Right after the assignment above this always yields "Selected".
         CheckIfVehicleIsAlreadySelected();
 
         //ReReference the player so that the right car is there
-        ALRORIOSingleton<ReferenceManager>.I.RefreshRefrences();
+        ReferenceManager.I.RefreshRefrences();
     }
 	
     /// <summary>
@@ -43,11 +43,11 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
 	{
         // Next only moves the browsing index; SelectedVehicle changes only in SelectVehicle, so
         // the label shows "Select" until confirmed.
-        ALRORIOSingleton<VehicleSelection>.I.SelectNextVehicle();
+        VehicleSelection.I.SelectNextVehicle();
         CheckIfVehicleIsAlreadySelected();
 
         //Re-Reference the player so that the right car is there
-        ALRORIOSingleton<ReferenceManager>.I.RefreshRefrences();
+        ReferenceManager.I.RefreshRefrences();
 	}
 
     /// <summary>
@@ -57,7 +57,7 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     {
         // Compares against the vehicle's GameObject, so SelectedVehicle is expected to hold the
         // GameObject, not the component.
-        if(ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle == ALRORIOSingleton<VehicleSelection>.I.PlayableVehicles[ALRORIOSingleton<VehicleSelection>.I.currentVehicleIndex].gameObject)
+        if(VehicleSelection.I.SelectedVehicle == VehicleSelection.I.PlayableVehicles[VehicleSelection.I.currentVehicleIndex].gameObject)
         {
             selectedVehicleText.text = "Selected";
         } else {
@@ -72,14 +72,14 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     {
         // The race camera is switched on before the panel swap so the level view is ready as the
         // levels panel fades in.
-        ALRORIOSingleton<P_Levels>.I.mainCamera.SetActive(true);
-        ALRORIOSingleton<P_Levels>.I.vehicleSelectionCamera.SetActive(false);
+        P_Levels.I.mainCamera.SetActive(true);
+        P_Levels.I.vehicleSelectionCamera.SetActive(false);
 
-        ALRORIOSingleton<GuiManager>.I.FadeOutAll();
-        ALRORIOSingleton<GuiManager>.I.FadeInAShitTone(P_Levels.PT);
+        GuiManager.I.FadeOutAll();
+        GuiManager.I.FadeInAShitTone(P_Levels.PT);
         PlaceVehicleAtStartingPosition();
         // The camera target is set after placement so following starts from the start line.
-        ALRORIOSingleton<CamSmoothFollow>.I.target = ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.GetComponent<Transform>();
+        CamSmoothFollow.I.target = VehicleSelection.I.SelectedVehicle.GetComponent<Transform>();
     }
 
     /// <summary>
@@ -87,9 +87,9 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     /// </summary>
     public void PlaceVehicleAtStartingPosition() {
         //Places the vehicle at the correct position bfore loading levele
-        ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.transform.position = ALRORIOSingleton<P_Levels>.I.startingPosition.position;
+        VehicleSelection.I.SelectedVehicle.transform.position = P_Levels.I.startingPosition.position;
         // Uses the start marker's world rotation, so a rotated parent is taken into account.
-        ALRORIOSingleton<VehicleSelection>.I.SelectedVehicle.transform.rotation = ALRORIOSingleton<P_Levels>.I.startingPosition.rotation;
+        VehicleSelection.I.SelectedVehicle.transform.rotation = P_Levels.I.startingPosition.rotation;
     }
     /// <summary>
     /// Enables the selected vehicle.
@@ -97,7 +97,7 @@ public class P_VehicleSelection : GuiALRORIO<P_VehicleSelection>
     public void EnableSelectedVehicle() 
     {
         //Allow user input on the selected vehicle
-        ALRORIOSingleton<ReferenceManager>.I.carControl.readUserInput = true;
+        ReferenceManager.I.carControl.readUserInput = true;
     }
     #endregion
 }

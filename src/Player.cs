@@ -28,7 +28,7 @@ public class Player : MonoBehaviour
         }
 
         GuiManager.I.FadeOutAll();
-        GuiManager.I.FadeInAShitTone(GuiALRORIO<P_PauseMenu>.PT);
+        GuiManager.I.FadeInAShitTone(P_PauseMenu.PT);
         Time.timeScale = 0;
     }
 
@@ -40,7 +40,7 @@ public class Player : MonoBehaviour
         }
 
         GuiManager.I.FadeOutAll();
-        GuiManager.I.FadeInAShitTone(GuiALRORIO<P_HUD>.PT);
+        GuiManager.I.FadeInAShitTone(P_HUD.PT);
         Time.timeScale = 1;
     }
 }
