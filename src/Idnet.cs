@@ -754,7 +754,7 @@ public class Idnet : MonoBehaviour
 
                 if ( _i == null )
                 {
-                    _i = Instantiate( Resources.Load<Idnet>( "Idnet" ) ) as Idnet;
+                    _i = Instantiate( Resources.Load<Idnet>( "Idnet" ) );
 
                     if ( _i == null ) throw new ApiException( "Idnet Prefab not in a resources folder." );
                     _i.name = "Idnet";
