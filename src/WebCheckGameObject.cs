@@ -127,12 +127,12 @@ public class WebCheckGameObject : MonoBehaviour
             go.SetActive(false);
         }
         // This is for disabling the scale buttons
-        foreach (GameObject v8 in Scale)
+        foreach (GameObject scaleButton in Scale)
         {
             // Only the scale effect is turned off. These buttons stay visible and clickable.
-            if (v8.GetComponent<UIButtonScale>())
+            if (scaleButton.GetComponent<UIButtonScale>())
             {
-                v8.GetComponent<UIButtonScale>().enabled = false;
+                scaleButton.GetComponent<UIButtonScale>().enabled = false;
             }
         }
     }
